@@ -1,0 +1,7 @@
+public enum ButtonMash
+{
+    None,
+    A,
+    X,
+    Y
+}

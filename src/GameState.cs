@@ -1,0 +1,7 @@
+public enum GameState
+{
+    PlayerSelect,
+    WaitingForParachute,
+    ParachuteFight,
+    Falling
+}
