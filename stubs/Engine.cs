@@ -144,16 +144,10 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-
-        public void SendMessage(string methodName)
-        {
-            Engine.Send(owner, methodName);
-        }
     }
 
     public class Behaviour : Component
@@ -257,7 +251,6 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            Time.frameCount++;
             Time.deltaTime = 1f / 60f;
             Time.time += Time.deltaTime;
             live.RemoveAll(c => c.destroyed);
