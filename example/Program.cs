@@ -81,14 +81,18 @@ public static class Program
         if (!g.activeInHierarchy)
             return;
         string line = indent + g.name + " " + (Vector2)g.transform.position;
-        if (g.GetComponent<Text>() != null)
-            line += " \"" + g.GetComponent<Text>().text + "\"";
-        if (g.GetComponent<TextMeshProUGUI>() != null)
-            line += " \"" + g.GetComponent<TextMeshProUGUI>().text + "\"";
-        if (g.GetComponent<Image>()?.enabled == true)
-            line += " [" + g.GetComponent<Image>().sprite?.name + " " + g.GetComponent<Image>().color + "]";
-        if (g.GetComponent<SpriteRenderer>()?.enabled == true)
-            line += " [" + g.GetComponent<SpriteRenderer>().sprite.name + " " + g.GetComponent<SpriteRenderer>().color + "]";
+        Text text = g.GetComponent<Text>();
+        TextMeshProUGUI tmp = g.GetComponent<TextMeshProUGUI>();
+        Image image = g.GetComponent<Image>();
+        SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
+        if (text != null)
+            line += " \"" + text.text + "\"";
+        if (tmp != null)
+            line += " \"" + tmp.text + "\"";
+        if (image != null && image.enabled)
+            line += " [" + image.sprite?.name + " " + image.color + "]";
+        if (sprite != null && sprite.enabled)
+            line += " [" + sprite.sprite.name + " " + sprite.color + "]";
         Console.WriteLine(line);
         foreach (GameObject child in Engine.objects.Where(o => o.transform.parent == g.transform))
             Show(child, indent + "  ");
