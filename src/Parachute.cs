@@ -39,8 +39,7 @@ public class Parachute : BFFBehaviour
     private void Start()
 	{
 		rb2d.velocity = startVelecity;
-		// Applies a fixed 0.1 impulse; the startTorque field is not used here.
-		rb2d.AddTorque(0.1f, ForceMode2D.Impulse);
+		rb2d.AddTorque(startTorque, ForceMode2D.Impulse);
 	}
 
     protected void OnGameEnd()

@@ -130,6 +130,7 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
             playerOwner.Actions.Destroy();
         }
         BackgroundController.EventOnGameEnd -= OnGameEnded;
+        GameController.EventOnStateChanged -= OnGameStatusChange;
     }
 
     protected void Awake_SubscribeToEvents()
@@ -163,7 +164,7 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
             {
                 bFlagCanStunWithVelocity = true;
                 anim.SetBool("Stun", false);
-                if (!isHeldBySomeone)
+                if (!isHeldBySomeone && !inDodge)
                     canMove = true;
             }
         }
@@ -436,9 +437,8 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
         }
         else
         {
-            // A second Green press within doubleDashPress seconds counts as a dodge. Each press
-            // still needs movement and a free dash cooldown. After a dash at t = 0 with a 3 s
-            // cooldown, a press at 0.2 s starts no dodge.
+            // A second Green press within doubleDashPress seconds counts as a dodge, which dashes
+            // even while the first press's dash cooldown runs. Each press still needs movement.
             bool bIsDodge = false;
             if (!bDoublePressing)
             {
@@ -450,7 +450,7 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
                 bDoublePressing = false;
                 doublePressEndTime = 0;
             }
-            if (canMove && !inDodge && nextDashTime <= Time.time)
+            if (canMove && !inDodge && (bIsDodge || nextDashTime <= Time.time))
             {
                 DoDash();
                 if (bIsDodge)

@@ -142,6 +142,8 @@ public class JobTests
         Assert.Equal(1, Count("sound: Dodge"));
         Do("wait 0.5");
         Assert.False(Character(1).inDodge);
+        Do("wait 3", "press keys E", "press keys E");
+        Assert.True(Character(1).inDodge);
     }
 
     [Fact]
