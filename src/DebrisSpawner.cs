@@ -55,7 +55,7 @@ public class DebrisSpawner : MonoBehaviour
         // so that slot is skipped rather than delayed.
         if (debris != null && BackgroundController.inst.gameSpeed == 1.0f)
         {
-            GameObject debr = Instantiate(debris, new Vector3(xPos, yPos, 0), Quaternion.identity);
+            Instantiate(debris, new Vector3(xPos, yPos, 0), Quaternion.identity);
         }
         SetNextSpawnTime();
     }

@@ -31,7 +31,7 @@ public class ItemSpawner : MonoBehaviour
         }
     }
 
-    private GameObject GetRandomDebris()
+    private GameObject GetRandomItem()
     {
         if (items.Count > 0)
         {
@@ -46,12 +46,12 @@ public class ItemSpawner : MonoBehaviour
         // length 1, times 10 gives 10 units out.
         Vector2 Direction = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f)).normalized;
 
-        GameObject debris = GetRandomDebris();
+        GameObject item = GetRandomItem();
 
-        if (debris != null)
+        if (item != null)
         {
-            GameObject debr = Instantiate(debris, new Vector3(Direction.x, Direction.y, 0) * spawnRadius, Quaternion.identity);
-            debr.GetComponent<Rigidbody2D>().AddTorque(Random.Range(-rotationRandom, rotationRandom));
+            GameObject spawnedItem = Instantiate(item, new Vector3(Direction.x, Direction.y, 0) * spawnRadius, Quaternion.identity);
+            spawnedItem.GetComponent<Rigidbody2D>().AddTorque(Random.Range(-rotationRandom, rotationRandom));
         }
         // The timer is reset even if the list is empty, so an empty list just skips spawns.
         SetNextSpawnTime();

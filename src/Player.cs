@@ -53,7 +53,7 @@ public class Player : MonoBehaviour
 		// it fails if more players spawn than positions exist.
 		Vector3 posToSpawn = PlayerController.inst.playerPositions[0];
 		PlayerController.inst.playerPositions.RemoveAt(0);
-		GameObject playerGO = Instantiate(playerCharacterPrefab, posToSpawn, Quaternion.identity) as GameObject;
+		GameObject playerGO = Instantiate(playerCharacterPrefab, posToSpawn, Quaternion.identity);
 		PlayerCharacter character = playerGO.GetComponentInChildren<PlayerCharacter>();
 		character.Initialize(this);
 	}

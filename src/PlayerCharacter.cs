@@ -714,7 +714,7 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
         bAlive = false;
         if (gibsPrefab != null)
         {
-            GameObject gibs = Instantiate(gibsPrefab, transform.position, transform.rotation);
+            Instantiate(gibsPrefab, transform.position, transform.rotation);
         }
         if (lastInteraction != null)
         {
@@ -760,7 +760,7 @@ public class PlayerCharacter : BFFBehaviour, IHoldable
             newRot.z = Random.Range(0f, 360f);
             Vector3 newPos = transform.position;
             newPos.z += 0.1f;
-            GameObject efect = GameObject.Instantiate(splatEffect, newPos, Quaternion.Euler(newRot));
+            GameObject.Instantiate(splatEffect, newPos, Quaternion.Euler(newRot));
         }
         
         canMove = false;
