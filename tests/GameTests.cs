@@ -7,14 +7,14 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of the design, then the rules they rest on. Each loads the scene of example/ and
-/// drives it with the start's commands, as a user would.
+/// One test for each thing the game offers, then the rules they rest on. Each loads the scene of
+/// example/ and drives it with the start's commands, as a user would.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(output);
         foreach (InputDevice pad in InputManager.Devices.ToArray())
